@@ -2,7 +2,7 @@ using System.ServiceModel;
 
 namespace KactusDiscovery
 {
-    // Abre el canal WCF hacia el servidor de aplicaciones: valueA es host:puerto, valueB el nombre del servicio.
+    // Crea el canal WCF hacia el servidor de aplicaciones: valueA es host:puerto, valueB el nombre del servicio.
     public class ServiceWrapper<T>
     {
         public T Channel { get; private set; }
