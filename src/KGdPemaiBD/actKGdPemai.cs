@@ -321,7 +321,7 @@ namespace KGdPemaiBD
             {
                 p_data_out = 0;
                 p_txtError = timeProblem.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {

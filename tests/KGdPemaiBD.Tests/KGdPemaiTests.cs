@@ -146,6 +146,7 @@ public class KGdPemaiTests : IDisposable
         Conecta();
         g_host.Close();
         g_host = ServidorKGdPemai.Abrir(g_puerto);
+        Assert.NotEqual(0, servidor.ProgramLogin(new object[] { "ana", "clave" }, out datos, out error));
         Assert.Throws<COMException>(() => servidor.BuscarFechaServidor());
     }
 
