@@ -8,7 +8,7 @@ namespace KGdPemaiBD
     public interface IKGdPemai
 
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStServicio);
 
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
 

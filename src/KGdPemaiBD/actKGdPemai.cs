@@ -24,9 +24,9 @@ namespace KGdPemaiBD
 
         private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
-        private string g_valueA;
+        private string g_servidor;
 
-        private string g_valueB;
+        private string g_servicio;
 
         public Object AS_ApplyUpdates(string ProviderName, Object Delta,int MaxErrors, out int ErrorCount, ref Object OwnerData)
         {
@@ -254,7 +254,7 @@ namespace KGdPemaiBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_servicio);
             int ok ;
             ok =ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
             if (ok != 0)
@@ -264,11 +264,11 @@ namespace KGdPemaiBD
 
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStServicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<IAppServiceContract>(valueA, valueB).Channel;
+            g_servidor = pStServidor;
+            g_servicio = pStServicio;
+            com = new ServiceWrapper<IAppServiceContract>(pStServidor, pStServicio).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
