@@ -70,18 +70,18 @@ namespace KGdPemaiBD
                     Params = "";
                 }
 
-                object[] pArrPrograma;
+                object[] oParams;
                 if ((Params is object[]) && !(Params is System.DBNull))
-                    pArrPrograma = (object[])Params;
+                    oParams = (object[])Params;
                 else
                 {
-                    pArrPrograma = new object[1];
-                    pArrPrograma[0] = Params;
+                    oParams = new object[1];
+                    oParams[0] = Params;
                 }
                 object data;
                 try 
                 {
-                    data = com.AS_GetRecords(ProviderName,Count, out RecsOut, Options, CommandText, ref pArrPrograma, ref OwnerData);
+                    data = com.AS_GetRecords(ProviderName,Count, out RecsOut, Options, CommandText, ref oParams, ref OwnerData);
                     Params = "";
                     return data;
                 }
@@ -92,7 +92,7 @@ namespace KGdPemaiBD
                 catch (System.ServiceModel.CommunicationException ex)
                 {
                     InicializaServer();
-                    data = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pArrPrograma, ref OwnerData);
+                    data = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref oParams, ref OwnerData);
                      Params = "";
                      return data;
                 }
