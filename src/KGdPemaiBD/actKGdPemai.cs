@@ -32,9 +32,8 @@ namespace KGdPemaiBD
         {
             try 
             {
-                object data;
-                data = (com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData));
-                return (data == null)? DBNull.Value : (object)data;
+                object data = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                return (data == null)? DBNull.Value : data;
             }
             catch (FaultException fex) 
             {
@@ -43,9 +42,8 @@ namespace KGdPemaiBD
             catch (System.ServiceModel.CommunicationException ex) 
             {
                 InicializaServer();
-                object data;
-                data = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return (data == null) ? DBNull.Value : (object)data;
+                object data = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                return (data == null) ? DBNull.Value : data;
             }
             catch (TimeoutException timeProblem)
             {
@@ -65,13 +63,13 @@ namespace KGdPemaiBD
                     CommandText = "";
                 }
 
-                if ((Params is System.DBNull))
+                if (Params is System.DBNull)
                 {
                     Params = "";
                 }
 
                 object[] oParams;
-                if ((Params is object[]) && !(Params is System.DBNull))
+                if (Params is object[])
                     oParams = (object[])Params;
                 else
                 {
@@ -255,9 +253,7 @@ namespace KGdPemaiBD
         private void InicializaServer()
         {
             Set_Appserver(g_servidor, g_servicio);
-            int ok ;
-            ok =ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
-            if (ok != 0)
+            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) != 0)
             {
                 throw new COMException(g_Txterror);
             }
@@ -449,8 +445,7 @@ namespace KGdPemaiBD
             {
 
                 object[] oDatos = (object[])pDataIN;  
-                int iResult = com.GenerarRMT(oDatos);
-                return iResult;
+                return com.GenerarRMT(oDatos);
             }
             catch (FaultException fex)
             {
